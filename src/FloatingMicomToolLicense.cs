@@ -89,6 +89,26 @@ namespace CaltaTor.MicomTool.License
             return false;
         }
 
+        internal static AbstractLicenseBase CreateKeylessLicense(CompliantDevice device)
+        {
+            var newLicense = new FloatingMicomToolLicense();
+
+            if (device == CompliantDevice.MicrocontrollersRL78 || device == CompliantDevice.Microcontrollers78K0R)
+            {
+                newLicense.compliantDevices.Add(CompliantDevice.MicrocontrollersRL78);
+                newLicense.compliantDevices.Add(CompliantDevice.Microcontrollers78K0R);
+            }
+            else
+            {
+                newLicense.compliantDevices.Add(device);
+            }
+
+            newLicense.type = LicenseType.Free;
+            newLicense.name = getName(newLicense.compliantDevices, newLicense.type);
+
+            return String.IsNullOrEmpty(newLicense.name) ? null : newLicense;
+        }
+
         internal override bool IsCompliant(CompliantDevice compliantDevice)
         {
             return compliantDevices.Contains(compliantDevice);

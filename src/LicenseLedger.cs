@@ -256,7 +256,7 @@ namespace CaltaTor.MicomTool.License
 
             foreach (AbstractLicenseBase l in this.licenseList)
             {
-                if (l.Tool == TargetTool.CubeSuitePlus)
+                if (l.Tool == TargetTool.MicomTool)
                 {
                     if (l.IsCompliant(CompliantDevice.MicrocontrollersR8C))
                     {
@@ -341,7 +341,7 @@ namespace CaltaTor.MicomTool.License
         {
             foreach (AbstractLicenseBase l in this.licenseList)
             {
-                if (l.Tool == TargetTool.CubeSuitePlus && type == l.Type)
+                if (l.Tool == TargetTool.MicomTool && type == l.Type)
                 {
                     switch (compiler)
                     {
@@ -521,7 +521,7 @@ namespace CaltaTor.MicomTool.License
                 AbstractLicenseBase al;
                 foreach (string key in workkeys)
                 {
-                    if (AbstractLicenseBase.TryParse(key, out al) && al.Tool == TargetTool.CubeSuitePlus)
+                    if (AbstractLicenseBase.TryParse(key, out al) && al.Tool == TargetTool.MicomTool)
                     {
                         this.licenseList.Add(al);
                         innerkeys.Remove(key);
