@@ -58,8 +58,8 @@ namespace CaltaTor.MicomTool.License
 
         #region Methods
 
-        private static readonly string guidFilePath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles), "CaltaTor CubeSuite+\\GUID");
-        private static readonly string guidFilePathForAltenativeTool = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles), "CaltaTor e2studio\\GUID");
+        private static readonly string guidFilePath = System.IO.Path.GetFullPath(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles), "CaltaTor CubeSuite+\\GUID"));
+        private static readonly string guidFilePathForAltenativeTool = System.IO.Path.GetFullPath(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles), "CaltaTor e2studio\\GUID"));
 
         private static void createGuidFile()
         {
