@@ -42,10 +42,10 @@ namespace CaltaTor.MicomTool.License.Data
             }
 
             UInt16 crc = 0xFFFF;
-            byte[] array = stream.ToArray();
-            BitArray bitArray = new BitArray(array);
+            byte[] encryptedBytes = stream.ToArray();
+            BitArray encryptedBits = new BitArray(encryptedBytes);
 
-            for (int byteCount = 0; byteCount < array.Length; byteCount++)// バイト数分ループ
+            for (int byteCount = 0; byteCount < encryptedBytes.Length; byteCount++)// バイト数分ループ
             {
                 for (int bitCount = 7; 0 <= bitCount; bitCount--)// ビット数分ループ (8 bits)
                 {
@@ -57,7 +57,7 @@ namespace CaltaTor.MicomTool.License.Data
                         crc ^= 0x1021;
                     }
 
-                    if (bitArray[(byteCount * 8) + bitCount])
+                    if (encryptedBits[(byteCount * 8) + bitCount])
                     {
                         crc ^= 0x0001;
                     }
