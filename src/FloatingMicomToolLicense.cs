@@ -117,37 +117,37 @@ namespace CaltaTor.MicomTool.License
         private static string getName(ICollection<CompliantDevice> compliantDevices, LicenseType type)
         {
             StringBuilder supportedInformation = new StringBuilder();
-            string CompilerName; 
+            string compilerName;
 
             if (compliantDevices.Count == 1 && compliantDevices.Contains(CompliantDevice.MicrocontrollersV850))
             {
                 supportedInformation.Append(Resources.LicenseKeyDeviceV850);
-                CompilerName = Resources.LicenseKeyCompilerCA850andCX;
+                compilerName = Resources.LicenseKeyCompilerCA850andCX;
             }
             else if (compliantDevices.Count == 4 && compliantDevices.Contains(CompliantDevice.Microcontrollers78K0) && compliantDevices.Contains(CompliantDevice.Microcontrollers78K0R) && compliantDevices.Contains(CompliantDevice.Microcontrollers78K0S) && compliantDevices.Contains(CompliantDevice.MicrocontrollersRL78))
             {
                 supportedInformation.Append(Resources.LicenseKeyDeviceRl78and78K);
-                CompilerName = Resources.LicenseKeyCompilerCA78K;
+                compilerName = Resources.LicenseKeyCompilerCA78K;
             }
             else if (compliantDevices.Count == 2 && compliantDevices.Contains(CompliantDevice.Microcontrollers78K0R) && compliantDevices.Contains(CompliantDevice.MicrocontrollersRL78))
             {
                 supportedInformation.Append(Resources.LicenseKeyDeviceRl78);
-                CompilerName = Resources.LicenseKeyCompilerCCRL;
+                compilerName = Resources.LicenseKeyCompilerCCRL;
             }
             else if (compliantDevices.Count == 1 && compliantDevices.Contains(CompliantDevice.MicrocontrollersR8C))
             {
                 supportedInformation.Append(Resources.LicenseKeyDeviceR8C);
-                CompilerName = Resources.LicenseKeyCompilerNC30;
+                compilerName = Resources.LicenseKeyCompilerNC30;
             }
             else if (compliantDevices.Count == 1 && compliantDevices.Contains(CompliantDevice.MicrocontrollersRX))
             {
                 supportedInformation.Append(Resources.LicenseKeyDeviceRX);
-                CompilerName = Resources.LicenseKeyCompilerCCRX;
+                compilerName = Resources.LicenseKeyCompilerCCRX;
             }
             else if (compliantDevices.Count == 1 && compliantDevices.Contains(CompliantDevice.MicrocontrollersRH850))
             {
                 supportedInformation.Append(Resources.LicenseKeyDeviceRH850);
-                CompilerName = Resources.LicenseKeyCompilerCCRH;
+                compilerName = Resources.LicenseKeyCompilerCCRH;
             }
             else
             {
@@ -174,7 +174,7 @@ namespace CaltaTor.MicomTool.License
             }
 
             supportedInformation.Append(" ");
-            supportedInformation.Append(CompilerName);
+            supportedInformation.Append(compilerName);
 
             return supportedInformation.ToString();
         }
