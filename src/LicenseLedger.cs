@@ -16,7 +16,7 @@ namespace CaltaTor.MicomTool.License
     [Guid("A6486445-2B2D-45fc-8AC8-53AFE01A56E2")]
     internal class LicenseLedger
     {
-        private const int LINKER_LICENSE_DATA_LENGTH                        =     0 +                 32  * 5    ;
+        private const int LINKER_LICENSE_DATA_LENGTH                        =     0 + LINKER_DEVICE_LICENSE_DATA_LENGTH * 5    ;
         private const int LINKER_DEVICE_LICENSE_DATA_RANDOM_DIGITS_LENGTH   =                        16         ;
         private const int LINKER_DEVICE_LICENSE_DATA_LENGTH                 = LINKER_DEVICE_LICENSE_DATA_RANDOM_DIGITS_LENGTH  +  16    ;
         private const int LINKER_LICENSE_DATA_OFFSET_1                      =     0 + LINKER_DEVICE_LICENSE_DATA_LENGTH * 0    ;
