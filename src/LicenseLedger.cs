@@ -609,10 +609,10 @@ namespace CaltaTor.MicomTool.License
                         }
                         fsOut.Write(head, 0, LINKER_DEVICE_LICENSE_DATA_LENGTH);
                     }
-                    StringBuilder loneList = new StringBuilder();
+                    StringBuilder keyLines = new StringBuilder();
                     foreach (AbstractLicenseBase al in licenses)
                     {
-                        loneList.AppendLine(al.Key);
+                        keyLines.AppendLine(al.Key);
                     }
                     using (MemoryStream msBase = new MemoryStream())
                     using (RijndaelManaged rm = new RijndaelManaged())
@@ -625,7 +625,7 @@ namespace CaltaTor.MicomTool.License
                         ICryptoTransform ct = rm.CreateEncryptor(rm.Key, rm.IV);
                         using (CryptoStream csOut = new CryptoStream(msBase, ct, CryptoStreamMode.Write))
                         {
-                            byte[] all = Encoding.Unicode.GetBytes(loneList.ToString());
+                            byte[] all = Encoding.Unicode.GetBytes(keyLines.ToString());
                             csOut.Write(all, 0, all.Length);
                         }
                         byte[] enc = msBase.ToArray();
